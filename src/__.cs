@@ -285,11 +285,11 @@ namespace CPaiMing
 		{
 			//关键词
 			string key = textBox_Key.Text.Trim();
-			KeyList = Tool.SplitString(key, "\r\n");
+			KeyList = Tool.SplitString(key.Replace("\r\n", "\n"), "\n");
 			label_Key_number.Text = KeyList.Length.ToString();
 			//网站
 			string web = textBox_Web.Text.Trim();
-			WebList = Tool.SplitString(web, "\r\n");
+			WebList = Tool.SplitString(web.Replace("\r\n", "\n"), "\n");
 			//阉割掉末尾出现的下级域名
 			for (int i = 0; i < WebList.Length; i++)
 			{
