@@ -408,6 +408,8 @@ namespace CPaiMing
 					}
 					chunk = _MemoryStream.ToArray();
 				}
+				// Closing the stream frees the connection for the next request to the same host.
+				streamReceive.Close();
 				returnvalue = GetDecoding(chunk);
 			}
 			catch (Exception err)
