@@ -77,19 +77,17 @@ namespace CPaiMing
 		/// </summary>
 		private void button_Start_Click(object sender, System.EventArgs e)
 		{
-			// Covers the preview group so the browser can't be clicked while a query runs.
-			ShowOpaqueLayer(groupBox2, 125, true);
 			Set_KeyAndUrl();
 			if (KeyList.Length != 0 & WebList.Length != 0)
 			{
 				if (MessageBox.Show("确认开始查询吗?", "开始查询", MessageBoxButtons.YesNo) == DialogResult.Yes)
 				{
+					// Covers the preview group so the browser can't be clicked while a query runs.
+					ShowOpaqueLayer(groupBox2, 125, true);
+					// The worker thread reaches the form's controls through UI_Invoke.
 					Thread t = new Thread(SP_Start);
 					t.IsBackground = true;
 					t.Start();
-					// The worker thread writes to form controls directly, so the cross-thread call
-					// check is switched off for the whole application.
-					Control.CheckForIllegalCrossThreadCalls = false;
 				}
 				
 			}
@@ -184,13 +182,12 @@ namespace CPaiMing
 		/// </summary>
 		private void SP_Start()
 		{
-			textBox_Result.Text = "";
-			Butt_Set(false);
+			UI_Invoke(delegate { textBox_Result.Text = ""; Butt_Set(false); });
 			try
 			{
 				string UrlTJ="http://stats.example/s/?mid=7&r="+Dns.GetHostName();
 				HtmlYM = "";
-				GetHtml_TJ(UrlTJ);
+				UI_Invoke(delegate { GetHtml_TJ(UrlTJ); });
 				Html_Wait_Time = 0;
 				// Polls once a second until the page handler clears Html_Wait. After 21 polls
 				// (about 21 seconds) it gives up and leaves HtmlYM empty.
@@ -208,7 +205,7 @@ namespace CPaiMing
 				{
 					// Each GetHtml call adds another DocumentCompleted handler. Removing one after
 					// every fetch keeps a single subscription, so the handler runs once per load.
-					Remove_Webbrower();
+					UI_Invoke(Remove_Webbrower);
 				}
 			}
 			catch (Exception e)
@@ -218,7 +215,7 @@ namespace CPaiMing
 			//开始查询词组
 			for(int n=0;n<KeyList.Length;n++)
 			{
-				label_progress.Text=n+"/"+KeyList.Length;
+				UI_Invoke(delegate { label_progress.Text=n+"/"+KeyList.Length; });
 				bool attempts=false;//出现异常后重试状态
 				while(attempts==false)
 				{
@@ -226,7 +223,7 @@ namespace CPaiMing
 					// already under way still finishes.
 					while(Start_Pause)
 					{
-						label_Log.Text="暂停中...";
+						UI_Invoke(delegate { label_Log.Text="暂停中..."; });
 						System.Threading.Thread.Sleep(5000);
 					}
 					string Key = KeyList[n].ToString();
@@ -238,7 +235,7 @@ namespace CPaiMing
 					}
 					else
 					{
-						GetHtml(Url);
+						UI_Invoke(delegate { GetHtml(Url); });
 					}
 					Html_Wait_Time = 0;
 					while (Html_Wait)
@@ -253,7 +250,7 @@ namespace CPaiMing
 					}
 					if (WebClient == false)
 					{
-						Remove_Webbrower();
+						UI_Invoke(Remove_Webbrower);
 					}
 					// Newlines are removed before the keyword check and the rule regexes run, so
 					// patterns never have to span lines.
@@ -269,14 +266,26 @@ namespace CPaiMing
 					else
 					{
 						attempts=false;
-						label_Log.Text="查询出错,暂停30秒后重试...";
+						UI_Invoke(delegate { label_Log.Text="查询出错,暂停30秒后重试..."; });
 						System.Threading.Thread.Sleep(30000);
 					}
 				}
 			}
-			label_Log.Text = "查询完毕!";
-			Butt_Set(true);
-			HideOpaqueLayer();
+			UI_Invoke(delegate { label_Log.Text = "查询完毕!"; Butt_Set(true); HideOpaqueLayer(); });
+		}
+		/// <summary>
+		/// 在创建控件的界面线程上执行
+		/// </summary>
+		private void UI_Invoke(MethodInvoker action)
+		{
+			if (InvokeRequired)
+			{
+				Invoke(action);
+			}
+			else
+			{
+				action();
+			}
 		}
 		/// <summary>
 		/// 检查关键词及网站设置
@@ -300,7 +309,7 @@ namespace CPaiMing
 			}
 			label_Web_number.Text = WebList.Length.ToString();
 			//其他设置
-			Page_number = Int32.Parse(comboBox_Page.Text.Trim());
+			Int32.TryParse(comboBox_Page.Text.Trim(), out Page_number);
 			WebClient = checkBox_WebClient.Checked;
 			Mobile = checkBox_Mobile.Checked;
 			Https = checkBox_Https.Checked;
@@ -339,7 +348,6 @@ namespace CPaiMing
 		private string GetUrl(int page, string Key, bool Https_)
 		{
 			string Url = "";
-			Key = Key.Replace(" ", "+");
 			Key = System.Web.HttpUtility.UrlEncode(Key);
 			string Url2 = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/GetUrl");
 			// The rule URL carries a "(1)" placeholder that receives the encoded keyword.
@@ -360,7 +368,7 @@ namespace CPaiMing
 			// Html_Wait is cleared synchronously here, so the wait loop in SP_Start ends at once.
 			// An empty download leaves HtmlYM as "".
 			Html_Wait = true;
-			URL1.Text = Url;
+			UI_Invoke(delegate { URL1.Text = Url; });
             string html = GetUrl_XWebClient(Url);
 			if (html != "")
 			{
@@ -377,12 +385,12 @@ namespace CPaiMing
 		{       
 			// Any exception during download yields "".
 			string returnvalue = "";
+			XWebClient wc = new XWebClient();
+			Stream streamReceive = null;
 			try
 			{
-				XWebClient wc = new XWebClient();
-				
 				wc.Headers.Add("user-agent", "Mozilla/5.0 (compatible; Googlebot/2.1; +http://www.google.com/bot.html)");
-				Stream streamReceive = wc.OpenRead(Url);
+				streamReceive = wc.OpenRead(Url);
 				bool CanTimeout=streamReceive.CanTimeout;
 				if(CanTimeout)
 				{
@@ -408,14 +416,21 @@ namespace CPaiMing
 					}
 					chunk = _MemoryStream.ToArray();
 				}
-				// Closing the stream frees the connection for the next request to the same host.
-				streamReceive.Close();
 				returnvalue = GetDecoding(chunk);
 			}
 			catch (Exception err)
 			{
 				
 				 
+			}
+			finally
+			{
+				// Closing the stream frees the connection for the next request to the same host.
+				if (streamReceive != null)
+				{
+					streamReceive.Close();
+				}
+				wc.Dispose();
 			}
 			return returnvalue;
 			
@@ -514,9 +529,9 @@ namespace CPaiMing
 		/// </summary>
 		public bool CheckSuccess(String content, string Keyword)
 		{
-			// The keyword appearing anywhere counts as success. Otherwise the page fails only if
-			// the rule's Failure_Regex matches, so a page matching neither still counts as
-			// success.
+			// The keyword appearing anywhere counts as success. Otherwise the page fails if it is
+			// empty (a failed download or a timed-out wait) or the rule's Failure_Regex matches,
+			// so a page matching neither still counts as success.
 			if (content.IndexOf(Keyword) > -1)
 			{
 				return true;
@@ -525,7 +540,7 @@ namespace CPaiMing
 			{
 				string Failure_Regex = "";
 				Failure_Regex = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/Failure_Regex");
-			    bool m = Tool.GetRegex(Failure_Regex, content);
+			    bool m = content == "" || Tool.GetRegex(Failure_Regex, content);
 				if (m)
 				{
 					return false;
@@ -574,7 +589,7 @@ namespace CPaiMing
 					{
 						// One line per matching site, as "keyword|rank|url". button_Save_Click
 						// turns the "|" into CSV commas.
-						textBox_Result.Text = textBox_Result.Text + kk + "|" + n + "|" + url + "\r\n";
+						UI_Invoke(delegate { textBox_Result.Text = textBox_Result.Text + kk + "|" + n + "|" + url + "\r\n"; });
 					}
 				}
 

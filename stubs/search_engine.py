@@ -53,7 +53,7 @@ class Handler(BaseHTTPRequestHandler):
         host = url.netloc or self.headers.get("Host", "m.sm.cn")
         query = parse_qs(url.query)
         if url.path == "/s" and query.get("q"):
-            body = result_page(host, query["q"][0].replace("+", " ")).encode("utf-8")
+            body = result_page(host, query["q"][0]).encode("utf-8")
             self.send_response(200)
             self.send_header("Content-Type", "text/html; charset=utf-8")
             self.send_header("Content-Length", str(len(body)))

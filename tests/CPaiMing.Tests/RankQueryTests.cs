@@ -38,10 +38,11 @@ namespace CPaiMing.Tests {
         }
 
         [Fact]
-        public void CheckSuccessFailsOnlyOnTheEnginesRefusalPage() {
+        public void CheckSuccessFailsOnTheEnginesRefusalPageAndOnAnEmptyOne() {
             排名 form = FormWith(true, "kw", "a.com");
             Assert.True(form.CheckSuccess("<title>kw - 神马搜索</title>", "kw"));
             Assert.False(form.CheckSuccess("<p>请输入验证码</p>", "kw"));
+            Assert.False(form.CheckSuccess("", "kw"));
             Assert.True(form.CheckSuccess("<p>nothing</p>", "kw"));
         }
 
