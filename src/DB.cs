@@ -86,7 +86,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {              
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
 
@@ -166,8 +168,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {
-                
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
         }

@@ -69,8 +69,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {
-
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
         }
@@ -149,7 +150,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
         }
@@ -159,8 +162,14 @@ namespace CPaiMing {
         /// <returns></returns>
         public DataTable GetTableName() {
             OleDbConnection conn = new OleDbConnection(OleDbconn);
-            conn.Open();
-            DataTable dt = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "table" });
+            DataTable dt = null;
+            try {
+                conn.Open();
+                dt = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "table" });
+            }
+            finally {
+                conn.Close();
+            }
             return dt;
         }
     }

@@ -285,8 +285,14 @@ namespace CPaiMing {
         public DataTable GetTableName(string DBName) {
             if (IsAccess) {
                 OleDbConnection conn_acc = new OleDbConnection(conn);
-                conn_acc.Open();
-                DataTable dt = conn_acc.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "table" });
+                DataTable dt = null;
+                try {
+                    conn_acc.Open();
+                    dt = conn_acc.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "table" });
+                }
+                finally {
+                    conn_acc.Close();
+                }
                 return dt;
             }
             else {

@@ -78,7 +78,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
         }
@@ -169,7 +171,9 @@ namespace CPaiMing {
                 conn.Open();
                 dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            finally {
+            catch {
+                conn.Close();
+                throw;
             }
             return dr;
         }
