@@ -64,6 +64,8 @@ namespace CPaiMing {
             float height = this.Size.Height;
             e.Graphics.DrawRectangle(pen, 0, 0, width, height);
             e.Graphics.FillRectangle(solidBrush, 0, 0, width, height);
+            pen.Dispose();
+            solidBrush.Dispose();
         }
 		
         //透明化させる
