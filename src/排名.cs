@@ -231,7 +231,7 @@ namespace CPaiMing
 					HtmlYM = "";
 					if (WebClient)
 					{
-						GetHtml_XWebClient(Url);
+						GetHtml_WebClient(Url);
 					}
 					else
 					{
@@ -363,13 +363,13 @@ namespace CPaiMing
 		/// 获取网页内容
 		/// </summary>
 		/// <param name="Url">URL地址</param>
-		private void GetHtml_XWebClient(string Url)
+		private void GetHtml_WebClient(string Url)
 		{
 			// Html_Wait is cleared synchronously here, so the wait loop in SP_Start ends at once.
 			// An empty download leaves HtmlYM as "".
 			Html_Wait = true;
 			UI_Invoke(delegate { URL1.Text = Url; });
-            string html = GetUrl_XWebClient(Url);
+            string html = GetUrl_WebClient(Url);
 			if (html != "")
 			{
 				 HtmlYM = html;
@@ -381,11 +381,11 @@ namespace CPaiMing
 		/// </summary>
 		/// <param name="Url">URL地址</param>
 		/// <returns>HTML内容</returns>
-		private string GetUrl_XWebClient(string Url)
+		private string GetUrl_WebClient(string Url)
 		{       
 			// Any exception during download yields "".
 			string returnvalue = "";
-			XWebClient wc = new XWebClient();
+			WebClient wc = new WebClient();
 			Stream streamReceive = null;
 			try
 			{

@@ -1,9 +1,0 @@
-using System.Net;
-
-namespace CPaiMing {
-    /// <summary>
-    /// 查询用的WebClient
-    /// </summary>
-    public class XWebClient : WebClient {
-    }
-}
