@@ -165,10 +165,9 @@ namespace CPaiMing
 			if (fbd.ShowDialog() == DialogResult.OK)
 			{
 				string SavePath = fbd.SelectedPath;//获取文件夹路径
-				string SavePath_2 =System.IO.Path.DirectorySeparatorChar.ToString();
 				// One file per day. FileMode.Create overwrites an earlier export made on the same
 				// day.
-				FileStream fs = new FileStream(SavePath+SavePath_2+"神马排名导出-"+DateTime.Now.ToString("yyyy-MM-dd")+".csv",FileMode.Create);
+				FileStream fs = new FileStream(SavePath+System.IO.Path.DirectorySeparatorChar+"神马排名导出-"+DateTime.Now.ToString("yyyy-MM-dd")+".csv",FileMode.Create);
 				// Encoding.Default is the system ANSI code page.
 				StreamWriter sw = new StreamWriter(fs,Encoding.Default);
 				sw.Write(savenr);
@@ -205,10 +204,10 @@ namespace CPaiMing
 				{
 					// Each GetHtml call adds another DocumentCompleted handler. Removing one after
 					// every fetch keeps a single subscription, so the handler runs once per load.
-					UI_Invoke(Remove_Webbrower);
+					UI_Invoke(Remove_WebBrowser);
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
 			}
 			
@@ -226,7 +225,7 @@ namespace CPaiMing
 						UI_Invoke(delegate { label_Log.Text="暂停中..."; });
 						System.Threading.Thread.Sleep(5000);
 					}
-					string Key = KeyList[n].ToString();
+					string Key = KeyList[n];
 					string Url = GetUrl(Page_number, Key, Https);
 					HtmlYM = "";
 					if (WebClient)
@@ -250,7 +249,7 @@ namespace CPaiMing
 					}
 					if (WebClient == false)
 					{
-						UI_Invoke(Remove_Webbrower);
+						UI_Invoke(Remove_WebBrowser);
 					}
 					// Newlines are removed before the keyword check and the rule regexes run, so
 					// patterns never have to span lines.
@@ -304,7 +303,7 @@ namespace CPaiMing
 			{
 				if (WebList[i] != "")
 				{
-					WebList[i] = Tool.GetTopLevelDomain(WebList[i].ToString().Trim());
+					WebList[i] = Tool.GetTopLevelDomain(WebList[i].Trim());
 				}
 			}
 			label_Web_number.Text = WebList.Length.ToString();
@@ -347,11 +346,9 @@ namespace CPaiMing
 		/// <returns>查询URL</returns>
 		private string GetUrl(int page, string Key, bool Https_)
 		{
-			string Url = "";
 			Key = System.Web.HttpUtility.UrlEncode(Key);
-			string Url2 = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/GetUrl");
 			// The rule URL carries a "(1)" placeholder that receives the encoded keyword.
-			Url = Url2.Replace("(1)", Key);
+			string Url = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/GetUrl").Replace("(1)", Key);
 			if (Https_)
 			{
 				// HTTPS only swaps the scheme of the rule URL.
@@ -391,14 +388,11 @@ namespace CPaiMing
 			{
 				wc.Headers.Add("user-agent", "Mozilla/5.0 (compatible; Googlebot/2.1; +http://www.google.com/bot.html)");
 				streamReceive = wc.OpenRead(Url);
-				bool CanTimeout=streamReceive.CanTimeout;
-				if(CanTimeout)
+				if(streamReceive.CanTimeout)
 				{
 					// 200000 ms is a 200-second read timeout.
 					streamReceive.ReadTimeout=200000;
 				}
-				else
-				{}
 
 				// The whole body is buffered in 2 MB reads, then the buffer is replaced by the
 				// full byte array.
@@ -418,7 +412,7 @@ namespace CPaiMing
 				}
 				returnvalue = GetDecoding(chunk);
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
 				
 				 
@@ -446,12 +440,7 @@ namespace CPaiMing
 			// and the default decoding is kept.
 			Match charSetMatch = Regex.Match(strHTML, "<meta([^<]*)charset=([^<]*)\"", RegexOptions.IgnoreCase | RegexOptions.Multiline); 
 
-			string webCharSet = charSetMatch.Groups[2].Value;
-			string strTextEncoding = webCharSet;
-			if (strTextEncoding == null || strTextEncoding == "")
-			{
-				strTextEncoding = webCharSet;
-			}
+			string strTextEncoding = charSetMatch.Groups[2].Value;
 			if (strTextEncoding.IndexOf("utf-8") > -1 || strTextEncoding.IndexOf("utf8") > -1)
 			{
 				strTextEncoding = "utf-8";
@@ -459,13 +448,13 @@ namespace CPaiMing
 			try
 			{
 				strTextEncoding = strTextEncoding.Replace("\"", "");
-				if (strTextEncoding != null && strTextEncoding != "" && Encoding.GetEncoding(strTextEncoding) != Encoding.Default)
+				if (strTextEncoding != "" && Encoding.GetEncoding(strTextEncoding) != Encoding.Default)
 				{
 					
 					strHTML = Encoding.GetEncoding(strTextEncoding).GetString(myDataBuffer);
 				}
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
 				
 			}
@@ -508,8 +497,7 @@ namespace CPaiMing
 			// read, and only then is Html_Wait cleared.
 			if (webBrowser.ReadyState == WebBrowserReadyState.Complete) 
 			{ 
-				Encoding encode; 
-				encode = System.Text.Encoding.GetEncoding(webBrowser.Document.Encoding); 
+				Encoding encode = System.Text.Encoding.GetEncoding(webBrowser.Document.Encoding); 
 				StreamReader sr = new StreamReader(webBrowser.DocumentStream, encode); 
 				HtmlYM = sr.ReadToEnd(); 
 				Html_Wait = false;
@@ -520,7 +508,7 @@ namespace CPaiMing
 		/// <summary>
 		/// 释放WebBrowser控件事件
 		/// </summary>
-		private void Remove_Webbrower() 
+		private void Remove_WebBrowser() 
 		{ 
 			webBrowser1.DocumentCompleted -= new WebBrowserDocumentCompletedEventHandler(webBrowser_DocumentCompleted); 
 		} 
@@ -538,17 +526,8 @@ namespace CPaiMing
 			}
 			else
 			{
-				string Failure_Regex = "";
-				Failure_Regex = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/Failure_Regex");
-			    bool m = content == "" || Tool.GetRegex(Failure_Regex, content);
-				if (m)
-				{
-					return false;
-				}
-				else
-				{
-					return true;
-				}
+				string Failure_Regex = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/Failure_Regex");
+				return content != "" && !Tool.GetRegex(Failure_Regex, content);
 			}
 
 
@@ -557,8 +536,8 @@ namespace CPaiMing
 		/// 解析super数组
 		/// </summary>
 		/// <param name="content">源码</param>
-		/// <param name="kk">查询的关键词</param>
-		private void Resolve_Html(String content, string kk)
+		/// <param name="Key">查询的关键词</param>
+		private void Resolve_Html(String content, string Key)
 		{
 			ArrayList SuperList = Html_Fenge(content);
 			// Index 0 holds the empty placeholder added in Html_Fenge, so n is the 1-based rank.
@@ -582,14 +561,14 @@ namespace CPaiMing
 					url = url + "/";
 				}
 				// Compared in the same top-level-domain form that Set_KeyAndUrl stores in WebList.
-				string List = Tool.GetTopLevelDomain(url).Trim().ToLower();
+				string Domain = Tool.GetTopLevelDomain(url).Trim().ToLower();
 				for (int i = 0; i < WebList.Length; i++)
 				{
-					if (WebList[i].ToString().Trim().ToLower() == List)
+					if (WebList[i].Trim().ToLower() == Domain)
 					{
 						// One line per matching site, as "keyword|rank|url". button_Save_Click
 						// turns the "|" into CSV commas.
-						UI_Invoke(delegate { textBox_Result.Text = textBox_Result.Text + kk + "|" + n + "|" + url + "\r\n"; });
+						UI_Invoke(delegate { textBox_Result.Text = textBox_Result.Text + Key + "|" + n + "|" + url + "\r\n"; });
 					}
 				}
 
@@ -602,15 +581,12 @@ namespace CPaiMing
 		private ArrayList Html_Fenge(String content)
 		{
 			string Regex_Rule = Tool.GetAdminSeoRuleXML("AdminSeo/GetRules/"+RuleXml+"/Regex");
-			string sourceXml = Tool.GetAdminSeoRuleXML("AdminSeo/GetRoutineRules/GetRulesLink");
-			string sourceXml_A = Tool.GetAdminSeoRuleXML("AdminSeo/GetRoutineRules/GetRulesA");
-			ArrayList urlArray = new ArrayList();
+			string Link_Rule = Tool.GetAdminSeoRuleXML("AdminSeo/GetRoutineRules/GetRulesLink");
+			string Href_Rule = Tool.GetAdminSeoRuleXML("AdminSeo/GetRoutineRules/GetRulesA");
 			ArrayList hrefArray = new ArrayList();
-			urlArray.Add("");
 			hrefArray.Add("");
 			String Html_Value = "";
 			String href = "";
-			String url = "";
 			Regex reg;
 			Match ma;
 			if (Mobile == false)
@@ -621,11 +597,11 @@ namespace CPaiMing
 				{
 					
 					Html_Value = ma.Groups[0].ToString();
-					href = Tool.GetRegex(sourceXml_A, Html_Value, 1);
+					href = Tool.GetRegex(Href_Rule, Html_Value, 1);
 					// Links come HTML-escaped from the page source.
 					href = href.Replace("&amp;", "&");
-					bool m = Tool.GetRegex(sourceXml,Html_Value);
-					if (m == false)
+					bool IsLink = Tool.GetRegex(Link_Rule,Html_Value);
+					if (IsLink == false)
 					{
 						// Matches that aren't result links still take a slot under a placeholder
 						// host, so later ranks stay aligned with the match order.
@@ -635,15 +611,14 @@ namespace CPaiMing
 					if (href.IndexOf("/url?q=") > -1)
 					{
 						href = System.Web.HttpUtility.UrlDecode(href);
-						bool m1 = Tool.GetRegex("\\/url\\?q=(.*?)&sa=", href);
-						if (m1)
+						if (Tool.GetRegex("\\/url\\?q=(.*?)&sa=", href))
 						{
 							href = Tool.GetRegex("\\/url\\?q=(.*?)&sa=", href,1);
 							href = System.Web.HttpUtility.UrlDecode(href);
 						}
 					}
 					//如果是链接过滤地址就转换地址
-					if (href.IndexOf("link?url=") > -1 & m)
+					if (href.IndexOf("link?url=") > -1 & IsLink)
 					{
 						// Redirect links are resolved to their real address. The short sleep
 						// spaces out these extra requests.
@@ -673,11 +648,7 @@ namespace CPaiMing
 					{
 						href = href.Substring(0, href.IndexOf(" ")).Trim();
 					}
-					if (href.IndexOf("/") > -1)
-					{
-
-					}
-					else
+					if (href.IndexOf("/") == -1)
 					{
 						href = "http://" + href + "/";
 					}
