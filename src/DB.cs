@@ -71,11 +71,7 @@ namespace CPaiMing {
             DataSet ds = new DataSet();
             OleDbCommand cmd = new OleDbCommand(safeSql, conn);
             OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
         public static OleDbDataReader OleDbGetDR(string safeSql) {
@@ -135,12 +131,7 @@ namespace CPaiMing {
             OleDbCommand cmd = new OleDbCommand(safeSql, conn);
             cmd.Parameters.AddRange(values);
             OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
 

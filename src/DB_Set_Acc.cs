@@ -54,11 +54,7 @@ namespace CPaiMing {
             DataSet ds = new DataSet();
             OleDbCommand cmd = new OleDbCommand(safeSql, conn);
             OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
         public OleDbDataReader OleDbGetDR(string safeSql) {
@@ -117,12 +113,7 @@ namespace CPaiMing {
             OleDbCommand cmd = new OleDbCommand(safeSql, conn);
             cmd.Parameters.AddRange(values);
             OleDbDataAdapter adp = new OleDbDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
 

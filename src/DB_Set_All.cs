@@ -115,12 +115,7 @@ namespace CPaiMing {
                 DataSet ds_acc = new DataSet();
                 OleDbCommand cmd_acc = new OleDbCommand(safeSql, conn_acc);
                 OleDbDataAdapter adp_acc = new OleDbDataAdapter(cmd_acc);
-                try {
-                    adp_acc.Fill(ds_acc);
-                }
-                finally {
-
-                }
+                adp_acc.Fill(ds_acc);
                 return ds_acc.Tables[0];
             }
             else {
@@ -128,11 +123,7 @@ namespace CPaiMing {
                 DataSet ds_sql = new DataSet();
                 SqlCommand cmd_sql = new SqlCommand(safeSql, conn_sql);
                 SqlDataAdapter adp_sql = new SqlDataAdapter(cmd_sql);
-                try {
-                    adp_sql.Fill(ds_sql);
-                }
-                finally {
-                }
+                adp_sql.Fill(ds_sql);
                 return ds_sql.Tables[0];
             }
         }
@@ -141,12 +132,11 @@ namespace CPaiMing {
             if (IsAccess) {
                 OleDbConnection conn_acc = new OleDbConnection(conn);
                 OleDbCommand cmd_acc = new OleDbCommand(safeSql, conn_acc);
-                OleDbParameter[] c = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
+                OleDbParameter[] values_acc = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
                 for (int i = 0; i < values.Length; i++) {//执行循环赋值，从sql的参数转换为acces的参数
-                    SqlParameter cc = values[i];
-                    c[i] = new OleDbParameter(cc.ParameterName, cc.Value);
+                    values_acc[i] = new OleDbParameter(values[i].ParameterName, values[i].Value);
                 }
-                cmd_acc.Parameters.AddRange(c);
+                cmd_acc.Parameters.AddRange(values_acc);
                 int myreturn_acc = 0;
                 try {
                     conn_acc.Open();
@@ -176,12 +166,11 @@ namespace CPaiMing {
             if (IsAccess) {
                 OleDbConnection conn_acc = new OleDbConnection(conn);
                 OleDbCommand cmd_acc = new OleDbCommand(safeSql, conn_acc);
-                OleDbParameter[] c = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
+                OleDbParameter[] values_acc = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
                 for (int i = 0; i < values.Length; i++) {//执行循环赋值，从sql的参数转换为acces的参数
-                    SqlParameter cc = values[i];
-                    c[i] = new OleDbParameter(cc.ParameterName, cc.Value);
+                    values_acc[i] = new OleDbParameter(values[i].ParameterName, values[i].Value);
                 }
-                cmd_acc.Parameters.AddRange(c);
+                cmd_acc.Parameters.AddRange(values_acc);
                 object myreturn_acc = null;
                 try {
                     conn_acc.Open();
@@ -213,19 +202,13 @@ namespace CPaiMing {
                 OleDbConnection conn_acc = new OleDbConnection(conn);
                 DataSet ds_acc = new DataSet();
                 OleDbCommand cmd_acc = new OleDbCommand(safeSql, conn_acc);
-                OleDbParameter[] c = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
+                OleDbParameter[] values_acc = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
                 for (int i = 0; i < values.Length; i++) {//执行循环赋值，从sql的参数转换为acces的参数
-                    SqlParameter cc = values[i];
-                    c[i] = new OleDbParameter(cc.ParameterName, cc.Value);
+                    values_acc[i] = new OleDbParameter(values[i].ParameterName, values[i].Value);
                 }
-                cmd_acc.Parameters.AddRange(c);
+                cmd_acc.Parameters.AddRange(values_acc);
                 OleDbDataAdapter adp_acc = new OleDbDataAdapter(cmd_acc);
-                try {
-                    adp_acc.Fill(ds_acc);
-                }
-                finally {
-
-                }
+                adp_acc.Fill(ds_acc);
                 return ds_acc.Tables[0];
             }
             else {
@@ -234,11 +217,7 @@ namespace CPaiMing {
                 SqlCommand cmd_sql = new SqlCommand(safeSql, conn_sql);
                 cmd_sql.Parameters.AddRange(values);
                 SqlDataAdapter adp_sql = new SqlDataAdapter(cmd_sql);
-                try {
-                    adp_sql.Fill(ds_sql);
-                }
-                finally {
-                }
+                adp_sql.Fill(ds_sql);
                 return ds_sql.Tables[0];
             }
         }
@@ -246,12 +225,11 @@ namespace CPaiMing {
             if (IsAccess) {
                 OleDbConnection conn_acc = new OleDbConnection(conn);
                 OleDbCommand cmd_acc = new OleDbCommand(safeSql, conn_acc);
-                OleDbParameter[] c = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
+                OleDbParameter[] values_acc = new OleDbParameter[values.Length];//根据存储过程的参数数量建立参数数组
                 for (int i = 0; i < values.Length; i++) {//执行循环赋值，从sql的参数转换为acces的参数
-                    SqlParameter cc = values[i];
-                    c[i] = new OleDbParameter(cc.ParameterName, cc.Value);
+                    values_acc[i] = new OleDbParameter(values[i].ParameterName, values[i].Value);
                 }
-                cmd_acc.Parameters.AddRange(c);
+                cmd_acc.Parameters.AddRange(values_acc);
                 int myreturn_acc = 0;
                 try {
                     conn_acc.Open();

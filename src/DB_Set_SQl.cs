@@ -63,11 +63,7 @@ namespace CPaiMing {
             DataSet ds = new DataSet();
             SqlCommand cmd = new SqlCommand(safeSql, conn);
             SqlDataAdapter adp = new SqlDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
         public SqlDataReader GetDR(string safeSql) {
@@ -125,12 +121,7 @@ namespace CPaiMing {
             SqlCommand cmd = new SqlCommand(safeSql, conn);
             cmd.Parameters.AddRange(values);
             SqlDataAdapter adp = new SqlDataAdapter(cmd);
-            try {
-                adp.Fill(ds);
-
-            }
-            finally {
-            }
+            adp.Fill(ds);
             return ds.Tables[0];
         }
         public int GetCommand_CS(string safeSql, params SqlParameter[] values) {
