@@ -26,7 +26,7 @@ namespace CPaiMing.Tests {
         }
 
         [Fact]
-        public void DB_Set_AllOnSqlServerRunsTheSameJobsAndListsTables() {
+        public void DB_Set_AllOnSqlServerRunsTheSameQueriesAndListsTables() {
             using (Stub server = new Stub("sql_server.py")) {
                 DB_Set_All db = new DB_Set_All();
                 db.DB_Set(false, ConnectionString(server));
